@@ -16,7 +16,7 @@ namespace UnityEngine
     {
         public static readonly List<GameObject> objects = new List<GameObject>();
         public static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
-        public static float frameStep = 0.25f;
+        public const float frameStep = 0.25f;
         public static bool quit;
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly HashSet<GameObject> started = new HashSet<GameObject>();
