@@ -223,11 +223,13 @@ public class GameManager : MonoBehaviour
             case ShowResult.Skipped:
                 {
                     loadingText.text = "Ad was skipped, we can give you a coin for skipping the video.";
+                    doubleIncomeCheck = false;
                 }
                 break;
             case ShowResult.Failed:
                 {
                     loadingText.text = "Opps, it seems that we have ran out of videos today, please try again tomorrow";
+                    doubleIncomeCheck = false;
                 }
                 break;
                 #endregion
@@ -735,8 +737,9 @@ public class GameManager : MonoBehaviour
                     bp.GetComponent<BusinessUIElement>().FreeInvestment();
                 }
                 // Zeroed so the earnings just converted into investors are not counted again by
-                // the next GetInvestors.
+                // the next GetInvestors, nor the banked investors by the next press.
                 sessionMoney = new BigNumber.StdBigNumber(0);
+                totalNewWaiting = 0;
             }
         }
         else

@@ -156,6 +156,11 @@ public class JobTests
         Play("focus on", "GameManager: ShowRewardedAd3", "ad Finished");
         Assert.False(Shown("startUpScreen"));
         Assert.Equal("378", GameManager.money.ToString());
+
+        Play("focus off");
+        AwaySince(10.5);
+        Play("focus on", "GameManager: ShowRewardedAd3", "ad Skipped", "GameManager: CloseLoading", "GameManager: CloseStartUpScreen", "focus off", "focus on");
+        Assert.False(Shown("startUpScreen"));
     }
 
     [Fact]
@@ -230,14 +235,14 @@ public class JobTests
         Saved("Money", 169);
         Saved("TotalMoney", 1000000000000);
         Saved("SessionMoney", 1000000000000);
-        Saved("Coins", 20);
+        Saved("Coins", 40);
         Play("launch", "Coffee Shop: Buy", "GameManager: MyStats");
         Assert.True(Shown("playerInfoWindow"));
         Assert.Equal("Waiting Investors 5", Text("waitingInvestment").Replace('\n', ' '));
         Assert.StartsWith("$42 ", Text("Coffee Shop"));
 
-        Play("GameManager: FreeInvestors", "GameManager: MyStats");
-        Assert.Equal("0", Text("totalCoins"));
+        Play("GameManager: FreeInvestors", "GameManager: FreeInvestors", "GameManager: MyStats");
+        Assert.Equal("20", Text("totalCoins"));
         Assert.Equal("5", GameManager.instance.currentInvestors.ToString());
         Assert.Equal("Waiting Investors 0", Text("waitingInvestment").Replace('\n', ' '));
         Assert.StartsWith("$46 ", Text("Coffee Shop"));
