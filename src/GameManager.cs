@@ -968,8 +968,7 @@ public class GameManager : MonoBehaviour
             "##########################" +
             "##########################" +
             "####");
-            StdBigNumber Gliffy = new StdBigNumber(f);
-            totalNewWaiting = Gliffy;
+            totalNewWaiting = new StdBigNumber(f);
             currentInvested.text = "Current Invested Investors\n" + MoneyTools.GetFormatedMoneyText(this.currentInvestors) + MoneyTools.GetScaleName(this.currentInvestors);
             waitingInvestment.text = "Waiting Investors\n" + MoneyTools.GetFormatedMoneyText(totalNewWaiting) + MoneyTools.GetScaleName(totalNewWaiting);
             howManyInvestors.text = "" + MoneyTools.GetFormatedMoneyText(totalNewWaiting) + MoneyTools.GetScaleName(totalNewWaiting);
