@@ -677,10 +677,10 @@ public class GameManager : MonoBehaviour
 
     public bool HasEnoughMoney(string _money)
     {
-        BigNumber.StdBigNumber money = new BigNumber.StdBigNumber(_money);
+        BigNumber.StdBigNumber amount = new BigNumber.StdBigNumber(_money);
 
-        // Equal amounts count as enough. The local money shadows the static field.
-        if (GameManager.money.ISmaller(money))
+        // Equal amounts count as enough.
+        if (GameManager.money.ISmaller(amount))
         {
             return false;
         }
@@ -936,16 +936,16 @@ public class GameManager : MonoBehaviour
         double session = Double.Parse(sessionMoney.ToString());
         double totalsqrt = Math.Sqrt(total);
         double currentsqrt = Math.Sqrt(total - session);
-        double money = 31622766.6;
+        double divisor = 31622766.6;
         // Investors grow with the square root of lifetime earnings, so only the part of totalMoney
         // earned this session counts. With total 1e16 and session 1e16: 150 * (1e8 - 0) /
         // 31622766.6 ≈ 474.3. With total 2e16 and session 1e16: 150 * (1.414e8 - 1e8) / 31622766.6
         // ≈ 196.5, so later sessions yield fewer investors for the same earnings.
-        double currentInvestors = 150 * (totalsqrt - currentsqrt) / money;
+        double newInvestors = 150 * (totalsqrt - currentsqrt) / divisor;
 
         // Anything under one whole investor is reported as zero waiting, so Reset and
         // FreeInvestors, which both require at least 1, stay blocked.
-        if (currentInvestors < 1)
+        if (newInvestors < 1)
         {
 
             currentInvested.text = "Current Invested Investors\n" + MoneyTools.GetFormatedMoneyText(this.currentInvestors) + MoneyTools.GetScaleName(this.currentInvestors);
@@ -957,7 +957,7 @@ public class GameManager : MonoBehaviour
         {
             // The all-'#' pattern rounds to a whole number with no separators or decimal point,
             // giving a plain digit string StdBigNumber can parse: 474.3 becomes "474".
-            string f = currentInvestors.ToString(
+            string f = newInvestors.ToString(
             "##########################" +
             "##########################" +
             "##########################" +
