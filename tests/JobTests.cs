@@ -10,7 +10,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>The jobs of shared/JOBS.md, typed into the scene of example/ as a player would, each under a save of its own.</summary>
+/// <summary>The game's jobs, typed into the scene of example/ as a player would, each under a save of its own.</summary>
 public class JobTests
 {
     public JobTests() => Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
